@@ -47,10 +47,10 @@ internal class Program
 				using (DeflateStream decompressStream = new DeflateStream(compStream, CompressionMode.Decompress, true))
 				{
 					int read;
-					byte[] dummy = new byte[1024];
-					while ((read = decompressStream.Read(dummy, 0, dummy.Length)) != 0)
+					byte[] buffer = new byte[1024];
+					while ((read = decompressStream.Read(buffer, 0, buffer.Length)) != 0)
 					{
-						stream.Write(dummy, 0, read);
+						stream.Write(buffer, 0, read);
 					}
 					stream.Position = 0;
 					data = new byte[stream.Length];
