@@ -73,15 +73,15 @@ internal class Program
 
 	static readonly Dictionary<string, Assembly> assemblies = new Dictionary<string, Assembly>();
 	static readonly object locker = new object();
-	static readonly bool compressAssemblies = bool.Parse(@"False");
+	static readonly bool compressAssemblies = false;
 	
 	public static void StartViewer()
 	{
 		SMath.Viewer.ViewerStarter.Init(Assembly.GetExecutingAssembly(), compressAssemblies);
 		Application.Run(
 		new SMath.Viewer.Viewer(String.Empty, // External LinkedBook
-		bool.Parse(@"True"), // AutoHideButtons
-		bool.Parse(@"False"), // UseHiddenScroll
+		true, // AutoHideButtons
+		false, // UseHiddenScroll
 		false, // Use custom file manager
 		"dac89d1d-4baa-45ab-8344-cfd60f15de33", // Project Id
 		(Icon)null // Icon
