@@ -84,7 +84,7 @@ internal class Program
 		false, // UseHiddenScroll
 		false, // Use custom file manager
 		"dac89d1d-4baa-45ab-8344-cfd60f15de33", // Project Id
-		(Icon)null // Icon
+		null // Icon
 		));
 	}
 }
